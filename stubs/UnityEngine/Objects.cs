@@ -61,6 +61,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         // Calls the named method, private or not, on each script of this object.
         public void SendMessage(string methodName)
