@@ -150,7 +150,7 @@ public static class Scenes
         role.gameUI = gameUI;
         role.WalkSpeed = 0.05f;
         role.HP = 100;
-        role.gunPoint = Add<ParticleSystem>("GunPoint", hero.transform, 0.15f, 1.2f, 0.5f).transform;
+        role.gunPoint = Add<ParticleSystem>("GunPoint", hero.transform, 0.15f, 0.9f, 0.5f).transform;
         role.Gun = Many(5, i => Sound("Gun" + (i + 1), hero.transform, 0.5f).gameObject);
         role.NoBulletAudio = Sound("NoBulletAudio", hero.transform);
         role.AddBulletAudio = Sound("AddBulletAudio", hero.transform);

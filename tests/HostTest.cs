@@ -37,3 +37,60 @@ public abstract class HostTest : IDisposable
 
     public void Dispose() => Assert.DoesNotContain(printed, p => p.StartsWith("exception"));
 }
+
+// A level after its intro path, with the spawner stilled on request.
+public abstract class LevelTest : HostTest
+{
+    protected GameControl gc;
+    protected GameData data;
+    protected GameUI gameUI;
+    protected Player role;
+
+    protected void PlayLevel(int levelSelect = 1)
+    {
+        StartLevel(levelSelect);
+        gc = Find<GameControl>();
+        data = Find<GameData>();
+        gameUI = Find<GameUI>();
+        role = Find<Player>();
+        Host.Frames(231);
+    }
+
+    /// <summary>No monster alive and none to come until the test brings one.</summary>
+    protected void Quiet()
+    {
+        data.AliveSpeed_1 = data.AliveSpeed_2 = data.AliveSpeed_3 = data.AliveIncre = 0;
+        foreach (var m in data.AllMonsters)
+        {
+            m.State = false;
+            m.gb.SetActive(false);
+        }
+    }
+
+    /// <summary>Brings monster i back to life at pos, facing yaw, as GameData.RandomReliveMonster does.</summary>
+    protected Monster Spawn(int i, Vector3 pos, float yaw = 180)
+    {
+        var m = data.AllMonsters[i];
+        m.gb.transform.position = pos;
+        m.gb.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        m.Relive(false);
+        return m;
+    }
+
+    protected static GameObject Block(Vector3 center, Vector3 size, int layer = 0)
+    {
+        var g = new GameObject("Block") { layer = layer };
+        g.transform.position = center;
+        g.AddComponent<BoxCollider>().size = size;
+        return g;
+    }
+
+    /// <summary>Where the main camera shows a world point, in screen pixels.</summary>
+    protected static string ScreenPoint(Vector3 p)
+    {
+        var cam = Camera.main.transform;
+        Vector3 local = Quaternion.Inverse(cam.rotation) * (p - cam.position);
+        float scale = Screen.height / 2 / (float)System.Math.Tan(System.Math.PI / 6) / local.z;
+        return $"{Screen.width / 2 + local.x * scale:0} {Screen.height / 2 + local.y * scale:0}";
+    }
+}

@@ -31,6 +31,9 @@ namespace UnityEngine
         class Routine { public MonoBehaviour owner; public IEnumerator body; public float resumeAt; }
 
         static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly List<MonoBehaviour> scripts = new List<MonoBehaviour>();
+        static readonly List<Animation> animations = new List<Animation>();
+        internal static readonly List<BoxCollider> Colliders = new List<BoxCollider>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<Object> doomed = new List<Object>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -50,11 +53,20 @@ namespace UnityEngine
         public static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed);
 
         internal static void Register(GameObject obj) => objects.Add(obj);
+        internal static void Register(Component c)
+        {
+            if (c is MonoBehaviour m) scripts.Add(m);
+            else if (c is Animation a) animations.Add(a);
+            else if (c is BoxCollider b) Colliders.Add(b);
+        }
 
         /// <summary>Drops the current scene and builds scene n afresh.</summary>
         public static void Load(int n)
         {
             objects.Clear();
+            scripts.Clear();
+            animations.Clear();
+            Colliders.Clear();
             routines.Clear();
             doomed.Clear();
             PendingScene = -1;
@@ -87,20 +99,25 @@ namespace UnityEngine
                 if (r.owner.destroyed || !r.owner.gameObject.activeInHierarchy) routines.Remove(r);
                 else if (Time.time >= r.resumeAt) Step(r);
             }
-            foreach (var a in Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Animation>()).ToList())
-                a.Advance(Time.deltaTime);
+            foreach (var a in animations.Where(a => a.gameObject.activeInHierarchy).ToList()) a.Advance(Time.deltaTime);
             foreach (var s in Scripts().Where(s => s.started).ToList()) Call(s, "OnGUI");
             Input.EndFrame();
             foreach (var o in doomed) Remove(o);
-            doomed.Clear();
+            if (doomed.Count > 0)
+            {
+                objects.RemoveAll(o => o.destroyed);
+                scripts.RemoveAll(c => c.destroyed);
+                animations.RemoveAll(c => c.destroyed);
+                Colliders.RemoveAll(c => c.destroyed);
+                doomed.Clear();
+            }
             FrameCount++;
             if (PendingScene >= 0) Load(PendingScene);
         }
 
         static bool Live(MonoBehaviour s) => !s.destroyed && s.enabled && s.gameObject.activeInHierarchy;
 
-        static IEnumerable<MonoBehaviour> Scripts() =>
-            Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(Live);
+        static IEnumerable<MonoBehaviour> Scripts() => scripts.Where(Live);
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator body)
         {

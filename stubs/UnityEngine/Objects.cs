@@ -50,6 +50,7 @@ namespace UnityEngine
         {
             c.gameObject = this;
             components.Add(c);
+            Engine.Register(c);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

@@ -144,15 +144,17 @@ namespace UnityEngine
         // The world box that holds the turned and scaled box.
         internal void Bounds(out Vector3 min, out Vector3 max)
         {
-            min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-            max = -min;
-            for (int i = 0; i < 8; i++)
+            Transform t = transform;
+            Vector3 scale = t.lossyScale, mid = t.TransformPoint(center);
+            Quaternion rot = t.rotation;
+            Vector3 half = Vector3.zero;
+            foreach (var axis in new[] { Vector3.right * (size.x * scale.x / 2), Vector3.up * (size.y * scale.y / 2), Vector3.forward * (size.z * scale.z / 2) })
             {
-                var corner = center + Vector3.Scale(size / 2, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-                Vector3 p = transform.TransformPoint(corner);
-                min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
-                max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
+                Vector3 a = rot * axis;
+                half += new Vector3(Math.Abs(a.x), Math.Abs(a.y), Math.Abs(a.z));
             }
+            min = mid - half;
+            max = mid + half;
         }
     }
 
@@ -183,9 +185,9 @@ namespace UnityEngine
             Vector3 d = direction.normalized;
             if (d.magnitude == 0) return false;
             float best = maxDistance;
-            foreach (var box in Engine.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<BoxCollider>()))
+            foreach (var box in Engine.Colliders)
             {
-                if (!box.enabled) continue;
+                if (!box.enabled || !box.gameObject.activeInHierarchy) continue;
                 box.Bounds(out Vector3 min, out Vector3 max);
                 float near = float.NegativeInfinity, far = float.PositiveInfinity;
                 if (!Slab(origin.x, d.x, min.x, max.x, ref near, ref far) || !Slab(origin.y, d.y, min.y, max.y, ref near, ref far)
