@@ -1784,12 +1784,14 @@ public class GameControl : MonoBehaviour
 		GameResult.Award_2.gameObject.SetActive(false);
 		GameResult.Award_3.gameObject.SetActive(false);
 
-		// AllMonsterCount is what is still left to spawn, because RefreshNumText shows maxValue
-		// minus it as progress. Example: 100 in total with 95 unspawned gives 0.95, which is above
-		// 0.9, so the player gets 100 points and two random prop awards.
-		pointDis = gameDate.AllMonsterCount / Time_Slider.maxValue;
+		// Progress is the share already spawned, as RefreshNumText shows it. Example: 100 in total
+		// with 5 unspawned gives 0.95, which is above 0.9, so the player gets 100 points and two
+		// random prop awards.
+		pointDis = (Time_Slider.maxValue - gameDate.AllMonsterCount) / Time_Slider.maxValue;
 		if (pointDis > 0.9)
 		{
+			GameResult.Award_2.gameObject.SetActive(true);
+			GameResult.Award_3.gameObject.SetActive(true);
 			GameResult.Num_1.text = "100";
 			playSave.Score += 100;
 			GetRanAward(1, 3);
@@ -1801,6 +1803,7 @@ public class GameControl : MonoBehaviour
 		}
 		else if (pointDis > 0.8)
 		{
+			GameResult.Award_2.gameObject.SetActive(true);
 			GameResult.Num_1.text = "80";
 			playSave.Score += 80;
 			GetRanAward(1, 3);
