@@ -599,7 +599,7 @@ public class GameControl : MonoBehaviour
 				if (addIndex == 0)
 				{
 					ifSetRocketAim = false;
-					playSave.GetProp(0, 1);
+					Role.helpBtnText[0].text = playSave.GetProp(0, 1).ToString();
 					gameUI.getBox_audio.Play();
 					ifLaunch = false;
 					ifRocketing = false;
