@@ -45,5 +45,8 @@ public class Substance : MonoBehaviour
 		{
 			GetObject(objName);
 		}
+		GameObject cloneObj = Instantiate(CurrObj) as GameObject;
+		cloneObj.transform.position = pos;
+		cloneObj.SetActive(true);
 	}
 }
