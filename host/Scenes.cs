@@ -312,6 +312,9 @@ public static class Scenes
         (map.ObjSort, map.WallSort, map.BornSort, map.AwardSort, map.LineSort) = (sorts[6], sorts[7], sorts[8], sorts[9], sorts[10]);
         map.gameData = data;
         map.pathCam = path;
+        // the map maker's tool, with inactive copies of the scenery templates
+        var substance = Add<Substance>("Substance");
+        substance.SubObjects = templates.Take(8).SelectMany(t => t).Select(t => Template(t, substance.transform)).ToArray();
 
         // monsters: 28 templates; child 0 holds the side and front markers and the hit box, the
         // last child is the shadow

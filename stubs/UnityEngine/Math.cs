@@ -101,7 +101,7 @@ namespace UnityEngine
         {
             float d = (float)(radians * 180 / Math.PI) % 360;
             if (d < 0) d += 360;
-            return d >= 359.9995f ? 0 : d;
+            return d >= 359.9995f ? 0 : d + 0f;
         }
 
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
