@@ -8,6 +8,8 @@ using UnityEngine.UI;
 public static class Scenes
 {
     public const int GroundLayer = 11, WallLayer = 10, HeroLayer = 12, MonsterLayer = 9;
+    // an asset: the menu and the level share it, so the role picked in the menu shows in the level
+    static readonly Material roleMat = new Material("RoleMat");
 
     public static void Build(int scene)
     {
@@ -76,7 +78,7 @@ public static class Scenes
         var m = Add<MenuUI>("MenuUI");
         var role = Obj("Role");
         m.role_ani = Clips(role, 1, "look", "turn_1", "turn_2");
-        m.RoleMat = new Material("RoleMat");
+        m.RoleMat = roleMat;
         m.Gun = Many(5, i => Obj("Gun" + (i + 1), role.transform));
         m.gun_lock = Obj("GunLock", ui, active: false);
         m.btnAudio = Sound("btnAudio", ui);
@@ -146,7 +148,7 @@ public static class Scenes
         hero.AddComponent<Rigidbody>();
         var role = hero.AddComponent<Player>();
         role.role_ani = Clips(hero, 1, "stay", "walk", "attack", "stayAttack", "look", "turn_1", "turn_2", "jump", "die");
-        role.RoleMat = new Material("RoleMat");
+        role.RoleMat = roleMat;
         role.gameUI = gameUI;
         role.WalkSpeed = 0.05f;
         role.HP = 100;
@@ -266,9 +268,10 @@ public static class Scenes
             j.HitEffect = Many(3, k => Add<ParticleSystem>("TurretHit" + (k + 1), j.transform));
             return j;
         });
-        gc.JustinFullAni = Clips(Obj("JustinFull", ui, active: false), 1, "ShowJstFull");
+        var full = Obj("JustinFull", ui, active: false);
+        gc.JustinFullAni = full.AddComponent<Animation>();
         gc.JustinFullAni.AddClip("ShowJstFull", 1, "AniComplete");
-        gc.JustinFullAni.gameObject.AddComponent<AniEvent>().Role = role;
+        full.AddComponent<AniEvent>().Role = role;
 
         // the plane
         var plane = Add<Plane>("Airplane", null, 0, 6, -6);

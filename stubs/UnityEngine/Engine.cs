@@ -16,7 +16,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static int loadedLevel => Engine.Scene;
         public static void LoadLevel(int index) { Engine.PendingScene = index; }
     }
 
@@ -45,7 +44,7 @@ namespace UnityEngine
         public static int Scene { get; private set; } = -1;
         public static int PendingScene = -1;
         public static long FrameCount { get; private set; }
-        /// <summary>Exceptions thrown by scripts since the last Load.</summary>
+        /// <summary>Exceptions thrown by scripts since the last Reset.</summary>
         public static int Exceptions { get; private set; }
         /// <summary>Sounds and animations started, oldest first; the host empties it.</summary>
         public static readonly List<string> Started = new List<string>();
@@ -86,13 +85,13 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            var scripts = Scripts().ToList();
-            foreach (var s in scripts.Where(s => !s.started))
+            var live = Scripts().ToList();
+            foreach (var s in live.Where(s => !s.started))
             {
                 s.started = true;
                 Call(s, "Start");
             }
-            foreach (var s in scripts.Where(Live)) Call(s, "Update");
+            foreach (var s in live.Where(Live)) Call(s, "Update");
             foreach (var r in routines.ToList())
             {
                 if (!routines.Contains(r)) continue;

@@ -92,7 +92,6 @@ namespace UnityEngine
         Vector3[] positions = new Vector3[2];
         internal override void OnCloned() { positions = (Vector3[])positions.Clone(); }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class Rigidbody : Component
@@ -108,8 +107,8 @@ namespace UnityEngine
     {
         public Vector2 mainTextureOffset { get; set; }
         public Color color = Color.white;
-        public readonly Dictionary<string, Vector2> textureScales = new Dictionary<string, Vector2>();
-        public readonly Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>();
+        readonly Dictionary<string, Vector2> textureScales = new Dictionary<string, Vector2>();
+        readonly Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>();
         public Material(string name) { this.name = name; }
         public void SetTextureScale(string property, Vector2 scale) { textureScales[property] = scale; }
         public void SetTextureOffset(string property, Vector2 offset) { textureOffsets[property] = offset; }
@@ -235,7 +234,6 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 position;
-        public int fingerId;
     }
 
     public static class Input
@@ -253,7 +251,7 @@ namespace UnityEngine
         public static void SetTouches(params Vector2[] positions)
         {
             mouseDown = touches.Length == 0 && positions.Length > 0;
-            touches = positions.Select((p, i) => new Touch { position = p, fingerId = i }).ToArray();
+            touches = positions.Select(p => new Touch { position = p }).ToArray();
         }
 
         internal static void EndFrame() { mouseDown = false; }
