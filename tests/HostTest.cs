@@ -77,6 +77,14 @@ public abstract class LevelTest : HostTest
         return m;
     }
 
+    /// <summary>A monster that stands where it is brought, but for the game's own nudges.</summary>
+    protected Monster Target(int i, Vector3 pos)
+    {
+        var m = Spawn(i, pos);
+        m.walkSpeed = 0;
+        return m;
+    }
+
     protected static GameObject Block(Vector3 center, Vector3 size, int layer = 0)
     {
         var g = new GameObject("Block") { layer = layer };

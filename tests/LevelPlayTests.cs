@@ -168,13 +168,6 @@ public class LevelPlayTests : LevelTest
         Assert.Empty(Step(0.2f, Scenes.WallLayer, "150 30"));
     }
 
-    Monster Target(int i, Vector3 pos)
-    {
-        var m = Spawn(i, pos);
-        m.walkSpeed = 0;
-        return m;
-    }
-
     [Fact]
     public void HeldRightStickShootsTheMonsterAheadKillsScoreAndAccurateFirePays()
     {
@@ -221,7 +214,6 @@ public class LevelPlayTests : LevelTest
         Assert.Equal(hp - 40, m.HP);
         Assert.False(role.CamFollow.enabled);
         Assert.InRange(Vector3.Angle(role.transform.forward, m.gb.transform.position - role.transform.position), 0, 10);
-
     }
 
     [Fact]

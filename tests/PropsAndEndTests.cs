@@ -50,9 +50,8 @@ public class PropsAndEndTests : LevelTest
     {
         PlayLevel();
         Quiet();
-        var near = Spawn(0, new Vector3(3, 0, 6));
-        var far = Spawn(1, new Vector3(-7, 0, 10));
-        near.walkSpeed = far.walkSpeed = 0;
+        var near = Target(0, new Vector3(3, 0, 6));
+        var far = Target(1, new Vector3(-7, 0, 10));
         int score = role.playerSave.Score;
         Run("click UseRocket");
         Assert.Equal("14", role.helpBtnText[0].text);
@@ -99,8 +98,7 @@ public class PropsAndEndTests : LevelTest
     {
         PlayLevel();
         Quiet();
-        var m = Spawn(0, new Vector3(2, 0, 5));
-        m.walkSpeed = 0;
+        var m = Target(0, new Vector3(2, 0, 5));
         int score = role.playerSave.Score;
         Run("click UseJustin");
         Assert.Equal("14", role.helpBtnText[1].text);
@@ -114,8 +112,7 @@ public class PropsAndEndTests : LevelTest
         Assert.Equal(4, m.actionNum);
         Assert.Equal(score + 1, role.playerSave.Score);
 
-        var tough = Spawn(1, new Vector3(2, 0, 5));
-        tough.walkSpeed = 0;
+        var tough = Target(1, new Vector3(2, 0, 5));
         tough.HP = 1000000;
         turret.Bullet = 3;
         Run("wait 1");
@@ -137,8 +134,7 @@ public class PropsAndEndTests : LevelTest
     {
         PlayLevel();
         Quiet();
-        var m = Spawn(0, new Vector3(2, 0, 3));
-        m.walkSpeed = 0;
+        var m = Target(0, new Vector3(2, 0, 3));
         m.ifSuper = true;
         m.HP = 1000000;
         var plane = gc.Airplane;
