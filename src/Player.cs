@@ -183,13 +183,12 @@ public class Player : MonoBehaviour {
                     }
                 }
                 // On devices below 30 fps the walk step grows slightly, because Translate moves a
-                // fixed amount per frame rather than per second. The bonus uses TempRate, the
-                // partial count of the current window, not FrameRate. For example, TempRate = 10
-                // gives (30 - 10) * 0.001 = 0.02 extra per frame. Once TempRate reaches or passes
-                // 30 in the window, the bonus becomes zero or negative.
+                // fixed amount per frame rather than per second. The bonus uses FrameRate, the
+                // count of the last full second. For example, FrameRate = 10 gives
+                // (30 - 10) * 0.001 = 0.02 extra per frame.
                 if(FrameRate < 30)
                 {
-                    SpeedUp = (30 - TempRate) * 0.001f;
+                    SpeedUp = (30 - FrameRate) * 0.001f;
                 }
                 else
                 {
@@ -272,8 +271,8 @@ public class Player : MonoBehaviour {
                 }
                 transform.rotation = Quaternion.Euler(0, oldRotY + RotY * 60, 0);
 
-                // This branch does not recompute gunRotX from RotX. It clamps and reuses the last
-                // value set while aiming on the move.
+                // Vertical aim is taken from RotX as while aiming on the move.
+                gunRotX = RotX * -15;
                 if (gunRotX > 15)
                 {
                     gunRotX = 15;
@@ -537,9 +536,8 @@ public class Player : MonoBehaviour {
                 if (hitMonster.HP > 0)
                 {
                     hitMonster.HP -= Damage;
-                    // The kill branch runs only when HP goes strictly below zero. A hit that
-                    // leaves exactly 0 gives no reward, but later hits then take the branch above.
-                    if (hitMonster.HP < 0)
+                    // The hit that takes HP to zero or below is the kill, and gives the reward.
+                    if (hitMonster.HP <= 0)
                     {
                         if (hitMonster.ifSuper)
                         {
@@ -664,16 +662,16 @@ public class Player : MonoBehaviour {
         switch (playerSave.RoleSelect)
         {
             case 0:
-                RoleMat.mainTextureOffset.Set(0, 0);
+                RoleMat.mainTextureOffset = new Vector2(0, 0);
                 break;
             case 1:
-                RoleMat.mainTextureOffset.Set(0.505f, 0);
+                RoleMat.mainTextureOffset = new Vector2(0.505f, 0);
                 break;
             case 2:
-                RoleMat.mainTextureOffset.Set(0f, 0.446f);
+                RoleMat.mainTextureOffset = new Vector2(0f, -0.446f);
                 break;
             case 3:
-                RoleMat.mainTextureOffset.Set(0.504f, -0.447f);
+                RoleMat.mainTextureOffset = new Vector2(0.504f, -0.447f);
                 break;
         }
     }
@@ -716,7 +714,12 @@ public class Player : MonoBehaviour {
         }
 
         // Five hit-effect slots match the five tracer slots used by FireHit. Slot 0 is the
-        // template for the selected gun, and slots 1 to 4 are copies of it.
+        // template for the selected gun, and slots 1 to 4 are copies of it; the last gun's
+        // copies go first.
+        for (int a = 1; HitEffect != null && a < HitEffect.Length; a++)
+        {
+            Destroy(HitEffect[a].gameObject);
+        }
         HitEffect = new ParticleSystem[5];
         switch (gunIndex)
         {
@@ -864,8 +867,6 @@ public class Player : MonoBehaviour {
                 break;
         }
         HitEffect[0].gameObject.SetActive(true);
-        // The copies are created on every load and are never destroyed here, so each gun change
-        // adds four more objects under HitEffObj.
         HitEffect[1] = Instantiate(HitEffect[0]);
         HitEffect[1].transform.parent = HitEffObj;
         HitEffect[2] = Instantiate(HitEffect[0]);
@@ -895,6 +896,10 @@ public class Player : MonoBehaviour {
             }
         }
 
+        for (int a = 1; HitEffect != null && a < HitEffect.Length; a++)
+        {
+            Destroy(HitEffect[a].gameObject);
+        }
         HitEffect = new ParticleSystem[5];
         switch (gunIndex)
         {

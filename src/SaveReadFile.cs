@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -84,11 +85,10 @@ public class SaveReadFile : MonoBehaviour
 		    	{
 		    		buildStr.Append(child.gameObject.name.Substring(0,child.gameObject.name.IndexOf('A')+1) + '#');	
 		    	}			
-				// Numbers use the current culture; ReadFile's float.Parse must run under the same
-				// culture to read them back.
-				buildStr.Append(child.position.x + "," + child.position.y + "," + child.position.z + "#");
-				buildStr.Append(child.eulerAngles.x + "," + child.eulerAngles.y + "," + child.eulerAngles.z + "#");
-				buildStr.AppendLine(child.localScale.x + "," +child.localScale.y + "," +child.localScale.z);	
+				// Numbers are written with a decimal point whatever the culture, as ReadFile reads them.
+				buildStr.Append(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}#", child.position.x, child.position.y, child.position.z));
+				buildStr.Append(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}#", child.eulerAngles.x, child.eulerAngles.y, child.eulerAngles.z));
+				buildStr.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", child.localScale.x, child.localScale.y, child.localScale.z));	
 		   	}        	
 		}
 	}
@@ -186,32 +186,32 @@ public class SaveReadFile : MonoBehaviour
 		tempName = tempDataStr.Substring(0,splitIndex);
 		tempDataStr = tempDataStr.Substring(splitIndex+1);
 		splitIndex = tempDataStr.IndexOf(',');
-		tempPos.x = float.Parse(tempDataStr.Substring(0,splitIndex));
+		tempPos.x = float.Parse(tempDataStr.Substring(0,splitIndex), CultureInfo.InvariantCulture);
 		tempDataStr = tempDataStr.Substring(splitIndex+1);
 		splitIndex = tempDataStr.IndexOf(',');
-		tempPos.y = float.Parse(tempDataStr.Substring(0,splitIndex));
+		tempPos.y = float.Parse(tempDataStr.Substring(0,splitIndex), CultureInfo.InvariantCulture);
 		tempDataStr = tempDataStr.Substring(splitIndex+1);
 		splitIndex = tempDataStr.IndexOf('#');
-		tempPos.z = float.Parse(tempDataStr.Substring(0,splitIndex));
+		tempPos.z = float.Parse(tempDataStr.Substring(0,splitIndex), CultureInfo.InvariantCulture);
 		tempDataStr = tempDataStr.Substring(splitIndex+1);
 
 		splitIndex = tempDataStr.IndexOf(',');
-		tempRot.x = float.Parse(tempDataStr.Substring(0,splitIndex));
+		tempRot.x = float.Parse(tempDataStr.Substring(0,splitIndex), CultureInfo.InvariantCulture);
 		tempDataStr = tempDataStr.Substring(splitIndex+1);
 		splitIndex = tempDataStr.IndexOf(',');
-		tempRot.y = float.Parse(tempDataStr.Substring(0,splitIndex));
+		tempRot.y = float.Parse(tempDataStr.Substring(0,splitIndex), CultureInfo.InvariantCulture);
 		tempDataStr = tempDataStr.Substring(splitIndex+1);
 		splitIndex = tempDataStr.IndexOf('#');
-		tempRot.z = float.Parse(tempDataStr.Substring(0,splitIndex));
+		tempRot.z = float.Parse(tempDataStr.Substring(0,splitIndex), CultureInfo.InvariantCulture);
 		tempDataStr = tempDataStr.Substring(splitIndex+1);
 		
 		splitIndex = tempDataStr.IndexOf(',');
-		tempScale.x = float.Parse(tempDataStr.Substring(0,splitIndex));
+		tempScale.x = float.Parse(tempDataStr.Substring(0,splitIndex), CultureInfo.InvariantCulture);
 		tempDataStr = tempDataStr.Substring(splitIndex+1);
 		splitIndex = tempDataStr.IndexOf(',');
-		tempScale.y = float.Parse(tempDataStr.Substring(0,splitIndex));
+		tempScale.y = float.Parse(tempDataStr.Substring(0,splitIndex), CultureInfo.InvariantCulture);
 		tempDataStr = tempDataStr.Substring(splitIndex+1);
-		tempScale.z = float.Parse(tempDataStr);
+		tempScale.z = float.Parse(tempDataStr, CultureInfo.InvariantCulture);
 				
         // Spawn, award and camera path categories store positions only and instantiate nothing.
         if(currReadKind == 9)

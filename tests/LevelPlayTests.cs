@@ -128,6 +128,8 @@ public class LevelPlayTests : LevelTest
         Run("release", "frames 2", "touch 1230 150", "frames 2");
         Assert.Equal(40, role.transform.eulerAngles.y, 2);
         Assert.True(role.role_ani.IsPlaying("stayAttack"));
+        Run("release", "frames 2", "touch 1130 225", "frames 2");
+        Assert.Equal(352.5f, role.gunPoint.eulerAngles.x, 2);
         Run("release", "frames 2", "touch 640 500", "frames 2");
         Assert.True(role.ifPointDown && role.role_ani.IsPlaying("stayAttack"));
 
@@ -192,6 +194,12 @@ public class LevelPlayTests : LevelTest
         Assert.Equal(score + 31, role.playerSave.Score);
         Assert.True(gameUI.GetPropImg.gameObject.activeSelf);
         Assert.Equal("30", gameUI.GetPropCount.text);
+
+        var exact = Target(3, new Vector3(0.15f, 0, 3.5f));
+        exact.HP = 40;
+        while (exact.HP == 40) Run("frames 1");
+        Assert.Equal(4, exact.actionNum);
+        Assert.Equal(score + 32, role.playerSave.Score);
 
         // long accurate fire on one that does not fall
         var tough = Target(2, new Vector3(0.15f, 0, 3));

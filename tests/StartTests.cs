@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -53,11 +54,43 @@ public class StartTests : HostTest
     }
 
     [Fact]
-    public void LevelsPastEightCycleThroughTheMaps()
+    public void LevelsPastEightCycleThroughTheMapsReadAlikeInACommaCulture()
     {
-        StartLevel(10);
+        var save = new PlayerSave();
+        save.GetPlayerData();
+        save.LevelSelect = 10;
+        save.SaveSelect();
+        Host.Start(2);
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        var was = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            Host.Frames(1);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = was;
+        }
         var map = Find<SaveReadFile>();
         Assert.Equal(3, map.mapNum);
         Assert.Equal(new Vector3(18, 0, -18).ToString(), map.HouseSort.transform.GetChild(0).position.ToString());
+        Assert.Equal(new Vector3(0.4f, 0.8f, 0.4f), map.TrafficSort.transform.GetChild(0).localScale);
+    }
+
+    [Fact]
+    public void LevelDressesTheHeroInTheSavedRoleAsTheMenuShowsIt()
+    {
+        var save = new PlayerSave();
+        save.GetPlayerData();
+        save.RoleSelect = 2;
+        save.SaveSelect();
+        Host.Start(2);
+        var role = Find<Player>();
+        role.RoleMat.mainTextureOffset = Vector2.zero;
+        Host.Frames(1);
+        Assert.Equal(new Vector2(0, -0.446f), role.RoleMat.mainTextureOffset);
     }
 }
