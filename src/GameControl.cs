@@ -1560,14 +1560,14 @@ public class GameControl : MonoBehaviour
 			AirCheckObsDir = Airplane.GunPoint_2.position - Airplane.gb.position;
 			if (Physics.Raycast(Airplane.gb.position, AirCheckObsDir, 1))
 			{
-				Airplane.transform.Translate(Vector3.right * 0.3f);
+				Airplane.transform.Translate(Vector3.left * 0.3f);
 			}
 			else
 			{
 				AirCheckObsDir = Airplane.GunPoint_1.position - Airplane.gb.position;
 				if (Physics.Raycast(Airplane.gb.position, AirCheckObsDir, 1))
 				{
-					Airplane.transform.Translate(Vector3.left * 0.3f);
+					Airplane.transform.Translate(Vector3.right * 0.3f);
 				}
 			}
 		}

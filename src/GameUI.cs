@@ -127,11 +127,11 @@ public class GameUI : MonoBehaviour {
         MobileControl();
         if (ifFuzzyWork){
             if (ifFuzzyShow){
-                // Fading in takes 20 calls; the last step is not written, so the image stays just
-                // below full alpha.
+                // Fading in takes 20 calls; the last one writes full alpha and stops.
                 FuzzyColor.a += 0.05f;
                 if (FuzzyColor.a >= 1){
                     ifFuzzyWork = false;
+                    FuzzyBackImg.color = FuzzyColor;
                 }
                 else{
                     FuzzyBackImg.color = FuzzyColor;
@@ -291,8 +291,9 @@ public class GameUI : MonoBehaviour {
     {
         ifFuzzyWork = true;
         if (ifShow){
-            // Showing while already visible does nothing, so the fade is not restarted from zero.
-            if (FuzzyBackImg.gameObject.activeSelf){
+            // Showing while already visible does nothing, so the fade is not restarted from zero;
+            // one still fading out fades in again from clear.
+            if (FuzzyBackImg.gameObject.activeSelf && ifFuzzyShow){
                 ifFuzzyWork = false;
                 return;
             }

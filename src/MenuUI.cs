@@ -113,6 +113,7 @@ public class MenuUI : MonoBehaviour {
 				FuzzyColor.a += 0.05f;
 				if(FuzzyColor.a >= 1){
 					ifFuzzyWork = false;
+					FuzzyBackImg.color = FuzzyColor;
 				}
 				else{
 					FuzzyBackImg.color = FuzzyColor;		
@@ -541,8 +542,8 @@ public class MenuUI : MonoBehaviour {
 
 			if(ifShow == true){
 				// A backdrop already showing is left as is, so opening a second panel does not
-				// restart the fade from clear.
-				if(FuzzyBackImg.gameObject.activeSelf == true){
+				// restart the fade from clear; one still fading out fades in again from clear.
+				if(FuzzyBackImg.gameObject.activeSelf == true && ifFuzzyShow == true){
 					ifFuzzyWork = false;
 					return;
 				}else{
