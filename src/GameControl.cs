@@ -1230,10 +1230,9 @@ public class GameControl : MonoBehaviour
 													if (J_hitMon.HP > 0)
 													{
 														J_hitMon.HP -= Justins[JfireIndex].Damage;
-														// A strict < 0 means exactly 0 HP leaves the monster
-														// alive until the next hit. That hit takes the else
-														// branch and kills it.
-														if (J_hitMon.HP < 0)
+														// The hit that takes HP to zero or below is the kill,
+														// and gives the reward.
+														if (J_hitMon.HP <= 0)
 														{
 															if (J_hitMon.ifSuper)
 															{
@@ -1600,7 +1599,7 @@ public class GameControl : MonoBehaviour
 				if (A_hitMon.HP > 0)
 				{
 					A_hitMon.HP -= Airplane.Damage;
-					if (A_hitMon.HP < 0)
+					if (A_hitMon.HP <= 0)
 					{
 						if (A_hitMon.ifSuper)
 						{

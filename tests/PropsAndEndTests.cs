@@ -99,6 +99,7 @@ public class PropsAndEndTests : LevelTest
         PlayLevel();
         Quiet();
         var m = Target(0, new Vector3(2, 0, 5));
+        m.HP = gc.Justins[0].Damage;
         int score = role.playerSave.Score;
         Run("click UseJustin");
         Assert.Equal("14", role.helpBtnText[1].text);
@@ -153,6 +154,14 @@ public class PropsAndEndTests : LevelTest
         }
         Assert.True(left && right);
         Assert.True(m.HP < 1000000);
+
+        var tough = Target(1, new Vector3(-2, 0, 3));
+        tough.ifSuper = true;
+        tough.HP = 1000000;
+        int score = role.playerSave.Score;
+        m.HP = plane.Damage;
+        while (m.HP > 0) Run("frames 1");
+        Assert.Equal(score + 30, role.playerSave.Score);
         Run("wait 25");
         Assert.Equal(0, plane.Bullet);
         Assert.False(plane.ifEnable || plane.gameObject.activeSelf);
