@@ -24,14 +24,17 @@ public abstract class HostTest : IDisposable
     protected static T Find<T>() => Engine.Objects.SelectMany(o => o.GetComponents<T>()).First();
     protected static GameObject Named(string name) => Engine.Objects.First(o => o.name == name);
 
-    /// <summary>Level n (LevelSelect) from the host's scene 2, its Start run.</summary>
-    protected static void StartLevel(int levelSelect)
+    /// <summary>Level n (LevelSelect) with a role from the host's scene 2, its Start run; beforeStart
+    /// runs between the scene's build and its first frame.</summary>
+    protected static void StartLevel(int levelSelect, int roleSelect = 0, Action beforeStart = null)
     {
         var save = new PlayerSave();
         save.GetPlayerData();
         save.LevelSelect = levelSelect;
+        save.RoleSelect = roleSelect;
         save.SaveSelect();
         Host.Start(2);
+        beforeStart?.Invoke();
         Host.Frames(1);
     }
 

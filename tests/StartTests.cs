@@ -56,19 +56,13 @@ public class StartTests : HostTest
     [Fact]
     public void LevelsPastEightCycleThroughTheMapsReadAlikeInACommaCulture()
     {
-        var save = new PlayerSave();
-        save.GetPlayerData();
-        save.LevelSelect = 10;
-        save.SaveSelect();
-        Host.Start(2);
         var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
         comma.NumberFormat.NumberDecimalSeparator = ",";
         comma.NumberFormat.NumberGroupSeparator = ".";
         var was = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = comma;
         try
         {
-            Host.Frames(1);
+            StartLevel(10, beforeStart: () => CultureInfo.CurrentCulture = comma);
         }
         finally
         {
@@ -83,14 +77,7 @@ public class StartTests : HostTest
     [Fact]
     public void LevelDressesTheHeroInTheSavedRoleAsTheMenuShowsIt()
     {
-        var save = new PlayerSave();
-        save.GetPlayerData();
-        save.RoleSelect = 2;
-        save.SaveSelect();
-        Host.Start(2);
-        var role = Find<Player>();
-        role.RoleMat.mainTextureOffset = Vector2.zero;
-        Host.Frames(1);
-        Assert.Equal(new Vector2(0, -0.446f), role.RoleMat.mainTextureOffset);
+        StartLevel(1, 2, () => Find<Player>().RoleMat.mainTextureOffset = Vector2.zero);
+        Assert.Equal(new Vector2(0, -0.446f), Find<Player>().RoleMat.mainTextureOffset);
     }
 }
